@@ -17,6 +17,7 @@ namespace AFC
 		private Hashtable m_VariableValues;
 		private CalculationMode m_CalculationMode;
 		private bool m_Started = false;
+		private bool m_PreCalculating = false;
 		protected int y;
 
 		#endregion
@@ -137,10 +138,19 @@ namespace AFC
 		{
 		}
 
+		public Automat (string name, AutomatScheme scheme): this(name, scheme, new ILogger[0], new IInputVariableCalculator[0], new IOutputInfluencePerformer[0])
+		{
+		}
+
 		/// <summary>
 		/// Handles one event: at most one transfer fires. Unknown event, variable, influence and
 		/// target state numbers are added to the scheme on the fly.
 		/// </summary>
+		public bool Run(int e)
+		{
+			return Run(e, null);
+		}
+
 		public bool Run(int e, object eventContext)
 		{
 			if(Scheme.FindEvent(e)==null)
@@ -159,8 +169,10 @@ namespace AFC
 					logger.PreCalculationStarted (this);
 				// Only variables listed in the scheme are computed up front; any other variable
 				// asked later throws.
+				m_PreCalculating=true;
 				foreach(VariableScheme varScheme in Scheme.Variables)
 					m_VariableValues[varScheme.Value]=X(varScheme.Value);
+				m_PreCalculating=false;
 				foreach(ILogger logger in m_Loggers)
 					logger.PreCalculationFinished (this, m_VariableValues);
 			}
@@ -287,8 +299,9 @@ namespace AFC
 		
 		/// <summary>
 		/// Reads an input variable. In Cached mode each variable is computed at most once per
-		/// event. In PreCalculated mode it is read from the table filled by Run. Otherwise it is
-		/// computed on every call. The first calculator that claims the variable wins.
+		/// event. In PreCalculated mode it is read from the table filled by Run, which computes it
+		/// there. Otherwise it is computed on every call. The first calculator that claims the
+		/// variable wins.
 		/// </summary>
 		protected bool X(int x)
 		{
@@ -306,7 +319,7 @@ namespace AFC
 					logger.CashedValueReturned (this, x, varValue);
 				return varValue;
 			}
-			else if(CalculationMode==CalculationMode.PreCalculated)
+			else if(CalculationMode==CalculationMode.PreCalculated && !m_PreCalculating)
 			{
 				if(m_VariableValues.ContainsKey (x))
 				{

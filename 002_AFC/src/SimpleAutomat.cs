@@ -1,12 +1,16 @@
 namespace AFC
 {
 	/// <summary>
-	/// By default claims no variables or influences, so Run throws unless a subclass overrides
-	/// these or other calculators are added.
+	/// Its own first input and output. By default claims no variables or influences, so Run
+	/// throws unless a subclass overrides these or other calculators are added.
 	/// </summary>
 	public class SimpleAutomat: Automat, IInputVariableCalculator, IOutputInfluencePerformer
 	{
-		public SimpleAutomat (string name): base(name){}
+		public SimpleAutomat (string name): base(name)
+		{
+			AddInput(this);
+			AddOutput(this);
+		}
 
 		#region IVariableCalculator Members
 

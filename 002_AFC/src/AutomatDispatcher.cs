@@ -146,7 +146,7 @@ namespace AFC
 			{
 				int d=Convert.ToInt32(dig);
 				d++;
-				return s.Substring(0, i)+"-"+d.ToString();
+				return s.Substring(0, s[i]=='-' ? i : i+1)+"-"+d.ToString();
 			}
 		}
 		#endregion

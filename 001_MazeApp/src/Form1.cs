@@ -201,6 +201,8 @@ this.pictureBox1});
 				// The old manager must be disposed before a new one draws into the same image.
 				if (m_Manager != null) 
 					m_Manager.Dispose();
+				// A failed load must not leave the disposed manager to be disposed again
+				m_Manager = null;
 				m_Manager = new WalkerManager(m_DefaultCellSize, 
 				Graphics.FromImage(pictureBox1.Image), m_LastName);
 				Draw();
@@ -218,6 +220,8 @@ this.pictureBox1});
 				try {
 					if (m_Manager != null) 
 					m_Manager.Dispose();
+					// A failed load must not leave the disposed manager to be disposed again
+					m_Manager = null;
 					m_Manager = new WalkerManager(m_DefaultCellSize, 
 					Graphics.FromImage(pictureBox1.Image), openFileDialog1.FileName);
 					// File name is kept only after the maze loaded, so Reset never repeats a
@@ -247,6 +251,12 @@ this.pictureBox1});
 					autoButton.Enabled = false;
 				}
 			}
+		}
+
+		// The image the manager draws into, and the cell size that fits a 20 x 20 maze in it
+		private void Form1_Load(object sender, System.EventArgs e) {
+			pictureBox1.Image = new Bitmap(pictureBox1.Width, pictureBox1.Height);
+			m_DefaultCellSize = new System.Drawing.Size(16, 16);
 		}
 
 		private void Form1_Closing(object sender, CancelEventArgs e) {

@@ -46,6 +46,72 @@ namespace MazeApp {
 
 		// Is the maze completed
 		public bool Finished { get { return m_Finished; } }
+		// Read the maze from a file and create both automats
+		public WalkerManager(Size cellSize, Graphics graphics, string fileName) {
+			if (fileName == null)
+				throw new WalkerManagerException("Лабиринт еще не был прочитан");
+			try {
+				using (System.IO.StreamReader sr = new System.IO.StreamReader(fileName)) {
+					m_MatrixSize = new Size(ReadInt(sr), ReadInt(sr));
+					m_StartPos = new Point(ReadInt(sr), ReadInt(sr));
+					m_Prises = new ArrayList();
+					for (int n = ReadInt(sr); n > 0; n--)
+						m_Prises.Add(new Point(ReadInt(sr), ReadInt(sr)));
+					m_Matrix = new Item[m_MatrixSize.Width, m_MatrixSize.Height];
+					for (int y = 0; y < m_MatrixSize.Height; y++)
+						for (int x = 0; x < m_MatrixSize.Width; x++) {
+							m_Matrix[x, y] = (Item)ReadInt(sr);
+							if (m_Matrix[x, y] > Item.Empty) // Only walls and free cells are read
+								throw new FormatException();
+						}
+					m_Matrix[m_StartPos.X, m_StartPos.Y] = Item.Start;
+				}
+			}
+			catch (Exception) {
+				throw new WalkerManagerException("Ошибка чтения лабиринта из файла " + fileName);
+			}
+			m_CellSize = cellSize;
+			m_Graphics = graphics;
+			m_WalkerPos = m_StartPos;
+			m_Stack = new ArrayList();
+			m_Brushes = new Hashtable();
+			m_Brushes[Item.Wall] = new SolidBrush(Color.DimGray);
+			m_Brushes[Item.Empty] = new SolidBrush(Color.White);
+			m_Brushes[Item.Visited] = new SolidBrush(Color.LightYellow);
+			m_Brushes[Item.Start] = new SolidBrush(Color.LightGreen);
+			m_WalkerBrush = new SolidBrush(Color.Blue);
+			m_Walker2Brush = new SolidBrush(Color.Red);
+			m_PrisePen = new Pen(Color.Goldenrod, 3);
+			m_WalkerPen = new Pen(Color.Black);
+			m_Walker = new Walker();
+			m_Compas = new Compas(Form1.startY);
+			m_Walker.AddInput(this);
+			m_Walker.AddOutput(this);
+			m_Compas.AddInput(this);
+			m_Compas.AddOutput(this);
+		}
+		// Draw the whole maze, the prises and the walker
+		public void Draw() {
+			// Clear all, so nothing of a larger maze drawn before is left
+			m_Graphics.Clear(SystemColors.Control);
+			for (int x = 0; x < m_MatrixSize.Width; x++)
+				for (int y = 0; y < m_MatrixSize.Height; y++)
+					m_Graphics.FillRectangle((Brush)m_Brushes[m_Matrix[x, y]], CellRect(new Point(x, y)));
+			foreach (Point p in m_Prises) {
+				Rectangle r = CellRect(p);
+				r.Inflate(-3, -3);
+				m_Graphics.DrawEllipse(m_PrisePen, r);
+			}
+			Rectangle w = CellRect(m_WalkerPos);
+			w.Inflate(-2, -2);
+			m_Graphics.FillEllipse(m_Loaded ? m_Walker2Brush : m_WalkerBrush, w);
+			m_Graphics.DrawEllipse(m_WalkerPen, w);
+		}
+		// Rectangle of a cell in pixels
+		private Rectangle CellRect(Point p) {
+			return new Rectangle(p.X * m_CellSize.Width, p.Y * m_CellSize.Height, 
+				m_CellSize.Width, m_CellSize.Height);
+		}
 		// Free resources
 		public void Dispose() {
 			m_Walker.Dispose();
@@ -72,13 +138,17 @@ namespace MazeApp {
 			// numbers lose their sign.
 			string res = "";
 			char c = 'x';
-			// Pass comments
-			while ((c < '0') || (c > '9')) c = (char)sr.Read();
+			// Pass comments; the stream ending before a number is an error
+			while ((c < '0') || (c > '9')) {
+				if (sr.EndOfStream)
+					throw new System.IO.EndOfStreamException();
+				c = (char)sr.Read();
+			}
 			// Read up a number
 			while ((c >= '0') && (c <= '9')) {
 				res += c;
 				// At end of stream Read returns -1, which casts to a non-digit char and ends the
-				// number, but also makes the skip loop spin forever.
+				// number.
 				c = (char)sr.Read();
 			}
 			return Convert.ToInt32(res);

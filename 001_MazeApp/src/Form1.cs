@@ -170,17 +170,17 @@ this.pictureBox1});
 			}
 			else {	// Check the delay timeout value
 				// Delay must be a positive integer of milliseconds; non-numeric text or overflow
-				// lands in the catch.
+				// lands in the catch and leaves -1.
 				int delay = -1;
 				try {
 					delay = Convert.ToInt32(delayTextBox.Text);
 				}
 				catch {
-				MessageBox.Show("Некорректное значение задержки");
-				return;
 				}
-				if (delay <= 0) 
+				if (delay <= 0) {	// Automatic mode stays off, so the next press checks again
+					m_Auto = false;
 					MessageBox.Show("Некорректное значение задержки");
+				}
 				else {	// Then start automatic mode
 					autoButton.Text = "Стоп";
 						// The loop runs inside this click handler; DoEvents around Sleep keeps the

@@ -61,15 +61,7 @@ namespace AFC
 					Scheme.OnChanged+=new ObjectChangedEventHandler(SchemeChanged);
 				foreach(ILogger logger in m_Loggers)
 					logger.SchemeChanged (this, ms, m_Scheme);
-				// The current state follows the scheme's start state only before the first event;
-				// after Run it is kept.
-				if(!m_Started && Scheme!=null && y!=Scheme.StartY)
-				{
-					int yt=y;
-					y=Scheme.StartY;
-					foreach(ILogger logger in m_Loggers)
-						logger.FirstYChanged (this, yt, y);
-				}
+				FollowStartY();
 			}
 		}
 
@@ -407,6 +399,20 @@ namespace AFC
 		{
 			foreach(ILogger logger in m_Loggers)
 				logger.SchemeChanged(this, Scheme, Scheme);
+			FollowStartY();
+		}
+
+		// The current state follows the scheme's start state, whether a scheme is assigned or its
+		// StartY changes, only before the first event; after Run it is kept.
+		private void FollowStartY()
+		{
+			if(!m_Started && Scheme!=null && y!=Scheme.StartY)
+			{
+				int yt=y;
+				y=Scheme.StartY;
+				foreach(ILogger logger in m_Loggers)
+					logger.FirstYChanged (this, yt, y);
+			}
 		}
 		#endregion
 	}

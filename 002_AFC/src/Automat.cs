@@ -134,15 +134,15 @@ namespace AFC
 		{
 		}
 
-		/// <summary>
-		/// Handles one event: at most one transfer fires. Unknown event, variable, influence and
-		/// target state numbers are added to the scheme on the fly.
-		/// </summary>
 		public bool Run(int e)
 		{
 			return Run(e, null);
 		}
 
+		/// <summary>
+		/// Handles one event: at most one transfer fires. Unknown event, variable, influence and
+		/// target state numbers are added to the scheme on the fly.
+		/// </summary>
 		public bool Run(int e, object eventContext)
 		{
 			if(Scheme.FindEvent(e)==null)

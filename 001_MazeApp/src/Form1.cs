@@ -12,6 +12,8 @@ namespace MazeApp {
 		private WalkerManager m_Manager;
 		private string m_LastName;
 		private bool m_Auto;
+		private int m_AutoLoops;	// Auto loops running: Stop, then Auto within one step, nests one
+		private bool m_Closing;
 		private System.Drawing.Size m_DefaultCellSize;
 		private System.Windows.Forms.PictureBox pictureBox1;
 		private System.Windows.Forms.Label label1;
@@ -183,12 +185,17 @@ this.pictureBox1});
 				}
 				else {	// Then start automatic mode
 					autoButton.Text = "Стоп";
+					m_AutoLoops++;
 						// The loop runs inside this click handler; DoEvents around Sleep keeps the
-						// form responsive so Stop, Reset or closing can be handled while it runs.
+						// form responsive so Stop, Reset or closing can be handled while it runs;
+						// a close only stops the loops, and the outermost one closes the window.
 						for (;m_Auto;Application.DoEvents(),
 						System.Threading.Thread.Sleep(delay),
 						Application.DoEvents())
 					nextButton_Click(null, null);
+					m_AutoLoops--;
+					if (m_Closing && m_AutoLoops == 0)
+						Close();
 				}
 			}
 		}
@@ -260,7 +267,14 @@ this.pictureBox1});
 		}
 
 		private void Form1_Closing(object sender, CancelEventArgs e) {
-			if (m_Manager != null) 
+			// Under Mono a close handled inside the Auto loop's DoEvents leaves Application.Run
+			// running, so while a loop runs the close only stops it and the loop closes the window.
+			if (m_AutoLoops > 0) {
+				e.Cancel = true;
+				m_Auto = false;
+				m_Closing = true;
+			}
+			else if (m_Manager != null) 
 				m_Manager.Dispose();
 		}
 	}

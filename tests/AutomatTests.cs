@@ -124,6 +124,13 @@ namespace AFC.Tests
 				Assert.False(a.Run(7));
 				Assert.Equal(3, a.Y);
 				Assert.Equal(2, io.Performed.Count);
+				// A target the scheme does not list yet, as while the transfer holds back its notices
+				TransferScheme t=a.Scheme.AddTransfer(4, 3, "e5", 1);
+				t.SuppressEvents(true);
+				t.YTo=8;
+				Assert.True(a.Run(5));
+				Assert.Equal(8, a.Y);
+				Assert.NotNull(a.Scheme.FindState(8));
 			}
 		}
 

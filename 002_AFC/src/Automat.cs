@@ -268,9 +268,9 @@ namespace AFC
 						// influences still see the old Y.
 						y=trans.YTo;
 						StateScheme state=m_Scheme.FindState(trans.YTo);
-						// Entry influences run only when the target state has any. FindState may
-						// return null here.
-						if(state.Influences.Count>0)
+						// Entry influences run only when the target state has any. A target the
+						// scheme does not list yet has none; Run adds it after the step.
+						if(state!=null && state.Influences.Count>0)
 						{
 							foreach(ILogger logger in m_Loggers)
 								logger.StateEnteringStarted (this, y);

@@ -131,6 +131,10 @@ namespace AFC.Tests
 				Assert.True(a.Run(5));
 				Assert.Equal(8, a.Y);
 				Assert.NotNull(a.Scheme.FindState(8));
+				// A negation before brackets covers the whole group.
+				a.Scheme.AddTransfer(5, 8, "!(e5|e2)", 1);
+				Assert.False(a.Run(2));
+				Assert.True(a.Run(1));
 			}
 		}
 

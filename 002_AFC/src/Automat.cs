@@ -384,9 +384,9 @@ namespace AFC
 					return res;
 			}
 			else if(condition.ConditionType==ConditionType.AndCondition)
-				return CalculateCondition(condition.Left, e) && CalculateCondition (condition.Right, e);
+				return (CalculateCondition(condition.Left, e) && CalculateCondition (condition.Right, e))!=condition.NegValue;
 			else if(condition.ConditionType==ConditionType.OrCondition)
-				return CalculateCondition(condition.Left, e) || CalculateCondition (condition.Right, e);
+				return (CalculateCondition(condition.Left, e) || CalculateCondition (condition.Right, e))!=condition.NegValue;
 
 			else
 				return false;

@@ -178,7 +178,23 @@ namespace AFC
 				}
 				else
 				{
-					m_Left=new ConditionNode(condition.Substring(0, group_op));
+					// A '!' outside the brackets that hold the root operator negates the whole
+					// group; it is blanked, so that the first leaf does not take it.
+					char[] group=condition.ToCharArray();
+					bracket=0;
+					for(int i=0; i<group_op; i++)
+					{
+						if(group[i]=='(')
+							bracket+=2;
+						if(group[i]==')')
+							bracket-=2;
+						if(group[i]=='!' && bracket<group_priority-group_priority%2)
+						{
+							m_NegValue=true;
+							group[i]=' ';
+						}
+					}
+					m_Left=new ConditionNode(new string(group, 0, group_op));
 					m_Right=new ConditionNode(condition.Substring(group_op+1, condition.Length-group_op-1));
 				}
 			}

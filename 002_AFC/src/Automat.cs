@@ -233,7 +233,8 @@ namespace AFC
 			foreach(ILogger logger in m_Loggers)
 				logger.AutomatDestroyed(this);
 			AutomatDispatcher.CreateInstance().UnregisterAutomat(this);
-
+			if(Scheme!=null)
+				Scheme.OnChanged-=new ObjectChangedEventHandler(SchemeChanged);
 		}
 
 		#endregion

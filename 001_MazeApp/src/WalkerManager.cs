@@ -112,9 +112,17 @@ namespace MazeApp {
 			return new Rectangle(p.X * m_CellSize.Width, p.Y * m_CellSize.Height, 
 				m_CellSize.Width, m_CellSize.Height);
 		}
-		// Free resources
+		// Free resources: both automats, the graphic context handed in, the brushes and pens
 		public void Dispose() {
 			m_Walker.Dispose();
+			m_Compas.Dispose();
+			m_Graphics.Dispose();
+			foreach (Brush brush in m_Brushes.Values)
+				brush.Dispose();
+			m_WalkerBrush.Dispose();
+			m_Walker2Brush.Dispose();
+			m_PrisePen.Dispose();
+			m_WalkerPen.Dispose();
 		}
 		// Initialize walkers according to current maze and walkers position
 		public void Next() {

@@ -217,6 +217,11 @@ this.pictureBox1});
 				autoButton.Enabled = true;
 			}
 			catch(WalkerManagerException exc) {
+					// No manager is left to step: Auto stops, Next and Auto are off as at the start
+					if (m_Auto)
+						autoButton_Click(null, null);
+					nextButton.Enabled = false;
+					autoButton.Enabled = false;
 					MessageBox.Show(exc.Message);
 			}
 		}
@@ -239,6 +244,11 @@ this.pictureBox1});
 					autoButton.Enabled = true;
 				}
 				catch(WalkerManagerException exc) {
+					// No manager is left to step: Auto stops, Next and Auto are off as at the start
+					if (m_Auto)
+						autoButton_Click(null, null);
+					nextButton.Enabled = false;
+					autoButton.Enabled = false;
 					MessageBox.Show(exc.Message);
 				}
 			}

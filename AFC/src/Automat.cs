@@ -53,14 +53,14 @@ namespace AFC
 			{
 				if(m_Scheme==value) 
 					return;
-				AutomatScheme ms=m_Scheme;
+				AutomatScheme oldScheme=m_Scheme;
 				if(Scheme!=null)
 					Scheme.OnChanged-=new ObjectChangedEventHandler(SchemeChanged);
 				m_Scheme = value;
 				if(Scheme!=null)
 					Scheme.OnChanged+=new ObjectChangedEventHandler(SchemeChanged);
 				foreach(ILogger logger in m_Loggers)
-					logger.SchemeChanged (this, ms, m_Scheme);
+					logger.SchemeChanged (this, oldScheme, m_Scheme);
 				FollowStartY();
 			}
 		}
@@ -169,12 +169,12 @@ namespace AFC
 					logger.PreCalculationFinished (this, m_VariableValues);
 			}
 
-			int yt=y;
+			int oldY=y;
 			bool res=run(e);
 			if(Scheme.FindState(y)==null)
 				Scheme.AddState(y, "Без имени", new int[0]);
 			foreach(ILogger logger in m_Loggers)
-				logger.EventProcessingFinished (this, e, yt, res);
+				logger.EventProcessingFinished (this, e, oldY, res);
 			return res;
 		}
 
@@ -409,10 +409,10 @@ namespace AFC
 		{
 			if(!m_Started && Scheme!=null && y!=Scheme.StartY)
 			{
-				int yt=y;
+				int oldY=y;
 				y=Scheme.StartY;
 				foreach(ILogger logger in m_Loggers)
-					logger.FirstYChanged (this, yt, y);
+					logger.FirstYChanged (this, oldY, y);
 			}
 		}
 		#endregion

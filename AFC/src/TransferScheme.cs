@@ -9,7 +9,7 @@ namespace AFC
 	public class TransferScheme: DescriptedAutomatAttribute, ICloneable
 	{
 		private IntArray m_Inf;
-		private IntArray m_YFfrom;
+		private IntArray m_YFrom;
         private int m_YTo;
         private ConditionNode m_ConditionTree;
 
@@ -30,7 +30,7 @@ namespace AFC
         /// </summary>
         public bool IsGroupTransfer {
             get {
-                return m_YFfrom.Count > 1;
+                return m_YFrom.Count > 1;
             }
         }
 
@@ -48,7 +48,7 @@ namespace AFC
         /// </summary>
         public IntArray YFrom {
             get {
-                return m_YFfrom;
+                return m_YFrom;
             }
         }
 
@@ -107,11 +107,11 @@ namespace AFC
 		{
 			// The yfrom array is wrapped before validation, so an empty array throws here before
 			// any handler is attached.
-			m_YFfrom = new IntArray(yfrom);
+			m_YFrom = new IntArray(yfrom);
             CheckYFrom();
 			// Any edit to the source-state list raises Changed and then re-validates; removing the
 			// last source state throws after the change has already been reported.
-			m_YFfrom.OnChanged += new ObjectChangedEventHandler(MemebersChanged);
+			m_YFrom.OnChanged += new ObjectChangedEventHandler(MembersChanged);
             m_YTo = yto;
             // Assigned through the property so the condition tree is parsed from the text;
             // UsedEvents and UsedVariables depend on it.
@@ -119,7 +119,7 @@ namespace AFC
 			// Influences are wrapped after the condition is set, so a parse failure leaves this
 			// list unset.
 			m_Inf = new IntArray(inf);
-			m_Inf.OnChanged += new ObjectChangedEventHandler(MemebersChanged);
+			m_Inf.OnChanged += new ObjectChangedEventHandler(MembersChanged);
 		}
 
         public TransferScheme(int t, int yfrom, string condition, int yto, params int[] inf)
@@ -131,14 +131,14 @@ namespace AFC
 		/// Changed is raised before the check, so listeners see an edit even if it leaves YFrom
 		/// empty.
 		/// </summary>
-		protected void MemebersChanged(ChangeEventRaiser sender) {
+		protected void MembersChanged(ChangeEventRaiser sender) {
 			Changed();
             CheckYFrom();
 		}
 
         private void CheckYFrom() {
-            if (m_YFfrom.Count == 0)
-                throw new InvalidYFromException(m_YFfrom.ToArray(), "Некорректное значение начальных массива состояний");
+            if (m_YFrom.Count == 0)
+                throw new InvalidYFromException(m_YFrom.ToArray(), "Некорректное значение начальных массива состояний");
         }
 
 		
@@ -147,7 +147,7 @@ namespace AFC
 		public object Clone()
 		{
 			// Arrays are copied through ToArray, so the clone gets its own lists and handlers.
-			return new TransferScheme(this.Value, m_YFfrom.ToArray(), this.Condition, this.m_YTo, m_Inf.ToArray());
+			return new TransferScheme(this.Value, m_YFrom.ToArray(), this.Condition, this.m_YTo, m_Inf.ToArray());
 		}
 		#endregion
 	}

@@ -39,7 +39,7 @@ namespace MazeApp {
 		// Color brushes
 		private Brush	m_WalkerBrush;
 		private Pen		m_PrisePen;
-		private Brush	m_Walker2Brush;
+		private Brush	m_LoadedWalkerBrush;
 		private Pen		m_WalkerPen;
 		// Graphic context
 		private Graphics m_Graphics;
@@ -80,7 +80,7 @@ namespace MazeApp {
 			m_Brushes[Item.Visited] = new SolidBrush(Color.LightYellow);
 			m_Brushes[Item.Start] = new SolidBrush(Color.LightGreen);
 			m_WalkerBrush = new SolidBrush(Color.Blue);
-			m_Walker2Brush = new SolidBrush(Color.Red);
+			m_LoadedWalkerBrush = new SolidBrush(Color.Red);
 			m_PrisePen = new Pen(Color.Goldenrod, 3);
 			m_WalkerPen = new Pen(Color.Black);
 			m_Walker = new Walker();
@@ -104,7 +104,7 @@ namespace MazeApp {
 			}
 			Rectangle w = CellRect(m_WalkerPos);
 			w.Inflate(-2, -2);
-			m_Graphics.FillEllipse(m_Loaded ? m_Walker2Brush : m_WalkerBrush, w);
+			m_Graphics.FillEllipse(m_Loaded ? m_LoadedWalkerBrush : m_WalkerBrush, w);
 			m_Graphics.DrawEllipse(m_WalkerPen, w);
 		}
 		// Rectangle of a cell in pixels
@@ -120,7 +120,7 @@ namespace MazeApp {
 			foreach (Brush brush in m_Brushes.Values)
 				brush.Dispose();
 			m_WalkerBrush.Dispose();
-			m_Walker2Brush.Dispose();
+			m_LoadedWalkerBrush.Dispose();
 			m_PrisePen.Dispose();
 			m_WalkerPen.Dispose();
 		}

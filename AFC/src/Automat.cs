@@ -307,7 +307,7 @@ namespace AFC
 			
 			if(CalculationMode==CalculationMode.Cached && m_VariableValues.ContainsKey(x))
 			{
-				varValue=(bool)m_VariableValues[(int)x];
+				varValue=(bool)m_VariableValues[x];
 				foreach(ILogger logger in m_Loggers)
 					logger.CashedValueReturned (this, x, varValue);
 				return varValue;
@@ -316,7 +316,7 @@ namespace AFC
 			{
 				if(m_VariableValues.ContainsKey (x))
 				{
-					varValue = (bool)m_VariableValues[(int)x];
+					varValue = (bool)m_VariableValues[x];
 					foreach(ILogger logger in m_Loggers)
 						logger.PreCalculatedValueReturned (this, x, varValue);
 					return varValue;
@@ -334,7 +334,7 @@ namespace AFC
 						varValue = input.CalculateVariable(x, this, m_LastEventContext, m_AutomatContext);
 						// записываем значения переменных при Cached mode
 						if(CalculationMode==CalculationMode.Cached)
-							m_VariableValues[(int)x]=varValue;
+							m_VariableValues[x]=varValue;
 						foreach(ILogger logger in m_Loggers)
 							logger.VariableCalculationFinished(this, x, varValue);
 

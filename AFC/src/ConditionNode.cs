@@ -28,19 +28,13 @@ namespace AFC
 		{
 			get
 			{
-				ICollection a;
-				ICollection b;
 				if(ConditionType==ConditionType.ValueCondition)
 					if(ValueNodeType==ValueNodeType.Event)
 						return new int[1] { m_Value };
 					else
 						return m_EmptyArr;
 				else
-				{
-					a=Left.UsedEvents;
-					b=Right.UsedEvents;
-				}
-				return JoinUnique (a, b);
+					return JoinUnique (Left.UsedEvents, Right.UsedEvents);
 			}
 		}
 
@@ -48,19 +42,13 @@ namespace AFC
 		{
 			get
 			{
-				ICollection a;
-				ICollection b;
 				if(ConditionType==ConditionType.ValueCondition)
 					if(ValueNodeType==ValueNodeType.Variable)
 						return new int[1] { m_Value };
 					else
 						return m_EmptyArr;
 				else
-				{
-					a=Left.UsedVariables;
-					b=Right.UsedVariables;
-				}
-				return JoinUnique (a, b);
+					return JoinUnique (Left.UsedVariables, Right.UsedVariables);
 			}
 		}
 		public ConditionNode Left

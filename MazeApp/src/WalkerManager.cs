@@ -182,25 +182,22 @@ namespace MazeApp {
 					return (((m_Compas.Y == 1) && (m_Matrix[m_WalkerPos.X, m_WalkerPos.Y - 1] == Item.Empty)) ||		// Look up
 						((m_Compas.Y == 2) && (m_Matrix[m_WalkerPos.X, m_WalkerPos.Y + 1] == Item.Empty)) || 		// Look down
 						((m_Compas.Y == 3) && (m_Matrix[m_WalkerPos.X - 1, m_WalkerPos.Y] == Item.Empty)) ||		// Look left
-						((m_Compas.Y == 4) && (m_Matrix[m_WalkerPos.X + 1, m_WalkerPos.Y] == Item.Empty))) ? 		// Look right
-						true : false;                                           
+						((m_Compas.Y == 4) && (m_Matrix[m_WalkerPos.X + 1, m_WalkerPos.Y] == Item.Empty)));		// Look right
 				if (x == 2) // Left cell is free
 					return (((m_Compas.Y == 1) && (m_Matrix[m_WalkerPos.X - 1, m_WalkerPos.Y] == Item.Empty)) ||	// Look up
 						((m_Compas.Y == 2) && (m_Matrix[m_WalkerPos.X + 1, m_WalkerPos.Y] == Item.Empty)) ||	// Look down
 						((m_Compas.Y == 3) && (m_Matrix[m_WalkerPos.X, m_WalkerPos.Y + 1] == Item.Empty)) ||	// Look left
-						((m_Compas.Y == 4) && (m_Matrix[m_WalkerPos.X, m_WalkerPos.Y - 1] == Item.Empty))) ? 	// Look right
-						true : false;
+						((m_Compas.Y == 4) && (m_Matrix[m_WalkerPos.X, m_WalkerPos.Y - 1] == Item.Empty)));	// Look right
 				if (x == 3) // Right cell is free
 					return (((m_Compas.Y == 1) && (m_Matrix[m_WalkerPos.X + 1, m_WalkerPos.Y] == Item.Empty)) ||	// Look up
 						((m_Compas.Y == 2) && (m_Matrix[m_WalkerPos.X - 1, m_WalkerPos.Y] == Item.Empty)) ||	// Look down
 						((m_Compas.Y == 3) && (m_Matrix[m_WalkerPos.X, m_WalkerPos.Y - 1] == Item.Empty)) ||	// Look left
-						((m_Compas.Y == 4) && (m_Matrix[m_WalkerPos.X, m_WalkerPos.Y + 1] == Item.Empty))) ? 	// Look right
-						true : false;
+						((m_Compas.Y == 4) && (m_Matrix[m_WalkerPos.X, m_WalkerPos.Y + 1] == Item.Empty)));	// Look right
 				if (x == 4) // Stack is empty
 					return (m_Stack.Count == 0);
 			}
 			if (automat == m_Compas)  // For compass
-				return ((x == Top)? true: false);
+				return (x == Top);
 			return false;
 		}
 		

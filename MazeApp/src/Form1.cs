@@ -29,7 +29,7 @@ namespace MazeApp {
 		private System.ComponentModel.Container components = null;
 
 		/// <summary>
-		/// startY may be set by DebugMain before Run; it is not read in the form code shown.
+		/// startY may be set by DebugMain before Run; each WalkerManager starts its Compas with it.
 		/// </summary>
 		public Form1() {
 			InitializeComponent();

@@ -217,11 +217,8 @@ this.pictureBox1});
 				autoButton.Enabled = true;
 			}
 			catch(WalkerManagerException exc) {
-					// No manager is left to step: Auto stops, Next and Auto are off as at the start
-					if (m_Auto)
-						autoButton_Click(null, null);
-					nextButton.Enabled = false;
-					autoButton.Enabled = false;
+					// No manager is left to step
+					StopStepping();
 					MessageBox.Show(exc.Message);
 			}
 		}
@@ -244,11 +241,8 @@ this.pictureBox1});
 					autoButton.Enabled = true;
 				}
 				catch(WalkerManagerException exc) {
-					// No manager is left to step: Auto stops, Next and Auto are off as at the start
-					if (m_Auto)
-						autoButton_Click(null, null);
-					nextButton.Enabled = false;
-					autoButton.Enabled = false;
+					// No manager is left to step
+					StopStepping();
 					MessageBox.Show(exc.Message);
 				}
 			}
@@ -259,15 +253,19 @@ this.pictureBox1});
 			if (m_Manager != null) {
 				m_Manager.Next();
 				Draw();
-				if (m_Manager.Finished) {	// All completed
-					// Calling the Auto handler again toggles m_Auto off and restores the button
-					// text.
-					if (m_Auto)	// Disable button [Auto]
-						autoButton_Click(null, null);
-					nextButton.Enabled = false;
-					autoButton.Enabled = false;
-				}
+				if (m_Manager.Finished)	// All completed
+					StopStepping();
 			}
+		}
+
+		// Auto stops, Next and Auto are off as before any maze was loaded
+		private void StopStepping() {
+			// Calling the Auto handler again toggles m_Auto off and restores the button
+			// text.
+			if (m_Auto)	// Disable button [Auto]
+				autoButton_Click(null, null);
+			nextButton.Enabled = false;
+			autoButton.Enabled = false;
 		}
 
 		// The image the manager draws into, and the cell size that fits a 20 x 20 maze in it
